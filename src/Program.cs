@@ -10,8 +10,8 @@ namespace ConsoleApplication1
             try
             {
                 RegistryKey HKLM = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                // A missing key returns null, and the GetValue call then throws. The empty catch
-                // swallows that and also skips the DigitalProductId4 copy.
+                // A missing key returns null, and the GetValue call then throws. The catch
+                // reports that, and the DigitalProductId4 copy is skipped.
                 RegistryKey RK = HKLM.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
                 Object v1 = RK.GetValue("DigitalProductId");
                 if (v1 != null)
@@ -49,7 +49,11 @@ namespace ConsoleApplication1
                     }
                 }
             }
-            catch { }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine(e.Message);
+                Environment.ExitCode = 1;
+            }
         }
     }
 }
